@@ -1,0 +1,91 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Magic.Helpers;
+using UnityEngine;
+
+public class JsonSaver : SaverBase
+{
+  public CloudSaverBase cloudSaver;
+  
+	void Start()
+	{
+		Debug.Log("!!!! ANDROID SAVE");
+	}
+
+	public override bool IsCloudSaveEnabled()
+	{
+		return false;
+	}
+
+	public string RootSavePath => Application.persistentDataPath;
+
+	public bool SaverInitComplet => true;
+
+	public CloudSaverBase CloudSaver => cloudSaver;
+
+	public void BeginSuspendState()
+	{
+	}
+
+	public override IEnumerator DeleteSaveFile(string filePath)
+	{
+		if (File.Exists(filePath))
+		{
+			File.Delete(filePath);
+		}
+		yield return null;
+	}
+
+	public void Init(Action callback)
+	{
+		callback.Invoke();
+	}
+
+	public override IEnumerator LoadFromFile(string pathTemp, AccessToken accessStatus)
+	{
+		try
+		{
+			SaveManager.SetSaveDataContainer(JsonUtility.FromJson<SaveDataContainer>(File.ReadAllText(pathTemp)));
+		}
+		catch (Exception ex)
+		{
+			Debug.LogException(ex);
+		}
+		yield return null;
+	}
+
+	public void OnUserSignIn()
+	{
+	}
+
+	public void OnUserSignOut()
+	{
+	}
+
+	public void ResumeSuspendState()
+	{
+	}
+
+	public bool SaveFileExists(string filePath)
+	{
+		return File.Exists(filePath);
+	}
+
+	public override IEnumerator SaveToFile(string filePath, object data, bool saveToCloud)
+	{
+		string text = JsonUtility.ToJson(data, true);
+		File.WriteAllText(filePath, text);
+		if (saveToCloud && IsCloudSaveEnabled())
+		{
+			cloudSaver.SaveToCloud(SaveManager.GetAllSavedData().GetSaveDataContainer);
+		}
+		yield return null;
+	}
+	public void CreateTempFlag(string filepath)
+	{
+		FileStream fileStream = File.Create(filepath);
+		fileStream.Dispose();
+	}
+}

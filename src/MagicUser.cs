@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no data yet.
+/// </summary>
+public class MagicUser
+{
+	public MagicUser()
+	{
+
+	}
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// PickSharer assigns nothing, so the share calls need a sharer set elsewhere.
+/// </summary>
+public class ShareManager : MonoBehaviour
+{
+    SharerBase sharer;
+
+	/// <summary>
+	/// Asks for storage write permission at start, since shared files may be written to storage.
+	/// </summary>
+	void Start()
+	{
+		if (!UnityEngine.Android.Permission.HasUserAuthorizedPermission(UnityEngine.Android.Permission.ExternalStorageWrite))
+		{
+			UnityEngine.Android.Permission.RequestUserPermission(UnityEngine.Android.Permission.ExternalStorageWrite);
+		}
+		else
+		{
+			Debug.Log("has permission");
+		}
+
+		PickSharer();
+	}
+
+	void PickSharer()
+    {
+    }
+
+    public void ShareText(string text)
+    {
+        sharer.ShareText(text);
+    }
+
+    public void ShareFile(string filePath)
+    {
+        sharer.ShareFile(filePath);
+    }
+
+    public void ShareToTwitter(string filePath)
+    {
+        sharer.ShareToTwitter(filePath);
+    }
+
+    public void TakeScreenShotAndShare()
+    {
+        sharer.TakeScreenShotAndShare();
+    }
+
+
+}
