@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Editor checker: Init never invokes initCallback, so AchievementManager never marks the checker
-/// as ready and Unlock via the manager does nothing here.
+/// Editor checker: stands in for the platform's achievement service, so its init succeeds and
+/// every unlock is reported as done.
 /// </summary>
 public class AchievementCheckerEditor : AchievementCheckerBase 
 {
@@ -12,12 +12,14 @@ public class AchievementCheckerEditor : AchievementCheckerBase
 	
 	public override void Init(Action<bool> initCallback)
 	{
-		_initOk = false;
+		_initOk = true;
 		userManagerPC = MagicUserManager.CurrentUserManager as UserManagerEditor;
+		initCallback(_initOk);
 	}
 	
 	public override void Unlock(AchievementData achievement, Action<bool> unlockedCallback = null)
 	{
+		unlockedCallback?.Invoke(true);
 	}
 	
 	public override void SendProgression(AchievementData _achievement)

@@ -51,8 +51,6 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
 		{
 		    if(InitDone == false )
 		    {
-				// Both loaders share the AchievementList property, so the second only loads when
-				// the first found nothing.
 				LoadAchievementList();
                 LoadSimplifiedAchievementList();
                 while (Checker == null)
@@ -314,16 +312,17 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
         }
     }
 
-    static void LoadSimplifiedAchievementList()
+    void LoadSimplifiedAchievementList()
     {
-        if (!AchievementList)
-        {
-            AchievementList = (AchievementList)Resources.Load(ACHIEVEMENT_NAME_LIST);
+        EditorAchievementName achievementNameList = Resources.Load(ACHIEVEMENT_NAME_LIST) as EditorAchievementName;
 
-            if (!AchievementList)
-            {
-                Debug.Log("Cannot find achievement simplified List, check path");
-            }
+        if (achievementNameList)
+        {
+            simplifiedAchievementNameList = achievementNameList.achievementNameList;
+        }
+        else
+        {
+            Debug.Log("Cannot find achievement simplified List, check path");
         }
     }
 

@@ -19,13 +19,13 @@ public class JsonSaver : SaverBase
 		return false;
 	}
 
-	public string RootSavePath => Application.persistentDataPath;
+	public override string RootSavePath => Application.persistentDataPath;
 
-	public bool SaverInitComplet => true;
+	public override bool SaverInitComplet => true;
 
-	public CloudSaverBase CloudSaver => cloudSaver;
+	public override CloudSaverBase CloudSaver => cloudSaver;
 
-	public void BeginSuspendState()
+	public override void BeginSuspendState()
 	{
 	}
 
@@ -38,7 +38,7 @@ public class JsonSaver : SaverBase
 		yield return null;
 	}
 
-	public void Init(Action callback)
+	public override void Init(Action callback)
 	{
 		callback.Invoke();
 	}
@@ -48,27 +48,29 @@ public class JsonSaver : SaverBase
 		try
 		{
 			SaveManager.SetSaveDataContainer(JsonUtility.FromJson<SaveDataContainer>(File.ReadAllText(pathTemp)));
+			accessStatus.status = AccessStatus.Done;
 		}
 		catch (Exception ex)
 		{
 			Debug.LogException(ex);
+			accessStatus.status = AccessStatus.Failed;
 		}
 		yield return null;
 	}
 
-	public void OnUserSignIn()
+	public override void OnUserSignIn()
 	{
 	}
 
-	public void OnUserSignOut()
+	public override void OnUserSignOut()
 	{
 	}
 
-	public void ResumeSuspendState()
+	public override void ResumeSuspendState()
 	{
 	}
 
-	public bool SaveFileExists(string filePath)
+	public override bool SaveFileExists(string filePath)
 	{
 		return File.Exists(filePath);
 	}
@@ -83,7 +85,7 @@ public class JsonSaver : SaverBase
 		}
 		yield return null;
 	}
-	public void CreateTempFlag(string filepath)
+	public override void CreateTempFlag(string filepath)
 	{
 		FileStream fileStream = File.Create(filepath);
 		fileStream.Dispose();

@@ -14,13 +14,16 @@ public class LeaderboardEditor : LeaderboardBase
 
     public override void OpenLeaderboardUI()
     {
+        Debug.Log("Leaderboard editor: open leaderboards");
     }
 
     public override void OpenSpecificLeaderboardUI(string leaderboardID)
     {
+        Debug.Log("Leaderboard editor: open leaderboard " + leaderboardID);
     }
     //*** Send Time to Leaderboard ***
     public override void SendTimeToLeaderboard(float time, string leaderboardID)
     {
+        Debug.Log("Leaderboard editor: time " + time + " sent to leaderboard " + leaderboardID);
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Never completes on its own since CheckIsCompleted always returns false.
+/// Completes when the level just finished, the active scene, is LevelFinish.
 /// </summary>
 public class LevelsDoneAchievement : Achievement
 {	
@@ -10,6 +10,6 @@ public class LevelsDoneAchievement : Achievement
 
     public override bool CheckIsCompleted()
     {
-        return false;
+        return SceneManager.GetActiveScene().name == LevelFinish;
     }
 }

@@ -46,6 +46,7 @@ public class MagicUserManager : SingletonNoEdit<MagicUserManager>
 
             GameObject userManagerInst = new GameObject("UserManager");
             userManagerInst.AddComponent<MagicUserManager>();
+            singleton.UserManager = userManagerInst.AddComponent<UserManagerEditor>();
             DontDestroyOnLoad(userManagerInst);
 
             SetIsGOG();

@@ -493,8 +493,8 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
 
     public void DeleteTempSaves()
     {
-        saver.DeleteSaveFile(GetNormalSavePath().pathTemp);
-        saver.DeleteSaveFile(GetNormalSavePath().pathTempComplete);
+        StartCoroutine(saver.DeleteSaveFile(saver.RootSavePath + GetNormalSavePath().pathTemp));
+        StartCoroutine(saver.DeleteSaveFile(saver.RootSavePath + GetNormalSavePath().pathTempComplete));
     }
 
     static void SaveCallback(bool saveSuccessfull, bool needToLoadFromTempBeforeSave)

@@ -8,7 +8,7 @@ public struct SavePaths
 
   public string pathTempComplete;
 
-  public SavePaths(string prefix, int index)
+  public SavePaths(string prefix, int index = 0)
   {
     pathSave = Path.DirectorySeparatorChar.ToString() + prefix + "_save_game_" + index + ".gd";
     pathTemp = Path.DirectorySeparatorChar.ToString() + prefix + "_TEMP_" + index + ".gd";

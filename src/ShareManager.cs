@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// PickSharer assigns nothing, so the share calls need a sharer set elsewhere.
+/// Forwards the share calls to the platform's sharer, picked at start.
 /// </summary>
 public class ShareManager : MonoBehaviour
 {
@@ -26,6 +26,7 @@ public class ShareManager : MonoBehaviour
 
 	void PickSharer()
     {
+        sharer = gameObject.AddComponent<SharerEditor>();
     }
 
     public void ShareText(string text)
