@@ -106,6 +106,11 @@ public abstract class MultiSlotSavedData : AllSavedData
 	public override void FillSaveDataContainer()
 	{
 		base.FillSaveDataContainer();
+		if (CurrentSlot != -1 && !JustDeleteSlot)
+		{
+			ResetSlotData(CurrentSlot);
+			saveSlotsDatas[CurrentSlot].FillDatas();
+		}
 		List<bool> list = new List<bool>(saveSlotsDatas.Count);
 		for (int i = 0; i < saveSlotsDatas.Count; i++)
 		{
@@ -123,15 +128,7 @@ public abstract class MultiSlotSavedData : AllSavedData
 			}
 			return;
 		}
-		if (!JustDeleteSlot)
-		{
-			ResetSlotData(CurrentSlot);
-			saveSlotsDatas[CurrentSlot].FillDatas();
-		}
-		else
-		{
-			JustDeleteSlot = false;
-		}
+		JustDeleteSlot = false;
 		WriteNextSaveData(list);
 		for (int k = 0; k < saveSlotsDatas.Count; k++)
 		{

@@ -161,6 +161,11 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
 
     public void Update()
     {
+        if (needUpdateOption)
+        {
+            needUpdateOption = false;
+            OnNeedOptionsUpdate?.Invoke();
+        }
     }
 
     /// <summary>

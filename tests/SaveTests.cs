@@ -170,28 +170,52 @@ public class SaveTests
     [Fact]
     public void SlotsAreFilledSavedReloadedAppliedAndDeleted()
     {
-        Scene.Start();
-        Data.ResetSlotData(0);
-        Data.ResetSlotData(2);
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        GameSaveManager saveManager = Scene.Start(folder);
         Data.CurrentSlot = 2;
         GameSlot.playedLevel = 7;
         Save();
+        Assert.False(saveManager.Saving);
+
+        Scene.Start(folder);
+        Assert.Null(Data.GetSlotData<GameSlot>(0));
+        Assert.Null(Data.GetSlotData<GameSlot>(1));
+        Assert.True(Data.GetSlotData<GameSlot>(2).IsCurrentSlotSave);
+        Data.ApplySlotSaveData(2);
+        Assert.Equal(7, GameSlot.playedLevel);
+        Data.ResetSlotData(0);
         Data.CurrentSlot = 0;
         GameSlot.playedLevel = 3;
         Save();
-
         Load();
         Assert.Equal(3, Data.GetSlotData<GameSlot>(0).level);
-        Assert.Null(Data.GetSlotData<GameSlot>(1));
-        Assert.Equal(7, Data.GetSlotData<GameSlot>(2).level);
-        Data.ApplySlotSaveData(2);
-        Assert.Equal(7, GameSlot.playedLevel);
+        Assert.False(Data.GetSlotData<GameSlot>(2).IsCurrentSlotSave);
 
-        Data.DeleteSlotData(2, save: true);
+        Data.DeleteSlotData(0, save: true);
         Scene.Frames(20);
         Load();
-        Assert.Null(Data.GetSlotData<GameSlot>(2));
+        Assert.Null(Data.GetSlotData<GameSlot>(0));
+        Assert.Equal(7, Data.GetSlotData<GameSlot>(2).level);
+        Data.CurrentSlot = 0;
+        Save();
+        Scene.Start(folder);
         Assert.Equal(3, Data.GetSlotData<GameSlot>(0).level);
+    }
+
+    [Fact]
+    public void LoadedOptionsReachOnNeedOptionsUpdateOnceInTheNextFrame()
+    {
+        GameSaveManager saveManager = Scene.Start();
+        Options.musicVolume = 0.25f;
+        Save();
+        Options.musicVolume = 1f;
+        List<float> applied = new List<float>();
+        saveManager.OnNeedOptionsUpdate += () => applied.Add(Options.musicVolume);
+        Load();
+        Scene.Frames(1);
+        Assert.Equal(new[] { 0.25f }, applied);
+        Scene.Frames(2);
+        Assert.Equal(new[] { 0.25f }, applied);
     }
 
     [Fact]
