@@ -51,10 +51,10 @@ public class AchievementList : SingletonScriptableObject<AchievementList>
         {
             foreach (AchievementData achiv in directory.achievementGroup)
             {
-                // A duplicate name is renamed in the asset data itself by appending "_copy", e.g.
-                // a second "Collect_20" becomes "Collect_20_copy". A third duplicate would become
-                // the same "_copy" name and Add would throw.
-                if (achievementGroup.ContainsKey(achiv.uniqueName))
+                // A duplicate name is renamed in the asset data itself by appending "_copy" until
+                // it is free, e.g. a second "Collect_20" becomes "Collect_20_copy" and a third
+                // "Collect_20_copy_copy".
+                while (achievementGroup.ContainsKey(achiv.uniqueName))
                 {
                     achiv.uniqueName += "_copy";
                 }

@@ -12,8 +12,7 @@ using Magic.Helpers;
 public class AchievementManager : SingletonNoEdit<AchievementManager>
 {
     /// <summary>
-    /// Any subscriber returning true suppresses checks; with several subscribers only the last
-    /// one's return value counts.
+    /// Any subscriber returning true suppresses checks.
     /// </summary>
     public delegate bool AchievementManagerDisable();
     public delegate void AchievementUnlockedCallback(string achievementName);
@@ -135,7 +134,7 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
     /// </summary>
     bool NeedAchievementDisable()
     {
-        return disableAchievement != null ? disableAchievement() : false;
+        return disableAchievement != null ? Array.Exists(disableAchievement.GetInvocationList(), disable => ((AchievementManagerDisable)disable)()) : false;
     }
 
     public void CheckAllAchievementsStatus()

@@ -85,6 +85,11 @@ public abstract class AllSavedData
     /// <param name="systemDataToSave"></param>
     public virtual void FillSystemSaveDataContainer(SystemSaveData systemDataToSave)
     {
+        if (container == null)
+        {
+            container = new SaveDataContainer();
+        }
+
         currentDataIndex = 0;
         WriteNextSaveData(systemDataToSave);
     }

@@ -72,7 +72,7 @@ public abstract class MultiSlotSavedData : AllSavedData
 	{
 		if (slotIndex != -1 && slotIndex < saveSlotsDatas.Count)
 		{
-		saveSlotsDatas[slotIndex].ApplyDatas();
+		saveSlotsDatas[slotIndex]?.ApplyDatas();
 		}
 	}
 

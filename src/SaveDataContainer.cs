@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -25,13 +26,14 @@ public class SaveDataContainer
 
   public object ReadData(int dataIndex)
   {
-    if (dataIndex >= dataArray.Count || dataArray[dataIndex] == null)
+    if (dataIndex >= dataArray.Count || dataArray[dataIndex] == null || dataArray[dataIndex].data == null)
     {
       return null;
     }
     object result = null;
     BinaryFormatter binaryFormatter = new BinaryFormatter();
     binaryFormatter.SurrogateSelector = GetSaveContainerSurrogateSelector();
+    binaryFormatter.Binder = new SaveTypeBinder();
     using (MemoryStream memoryStream = new MemoryStream(dataArray[dataIndex].data))
     {
       try
@@ -92,6 +94,40 @@ public class SaveDataContainer
     surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), seri1);
     surrogateSelector.AddSurrogate(typeof(Vector2), new StreamingContext(StreamingContextStates.All), seri2);
     return surrogateSelector;
+  }
+
+  /// <summary>
+  /// Lets a read build only the types that a save holds: those of this SDK and of the game built
+  /// on it, enums, primitives, strings, dates, the vectors that the surrogates carry, and the
+  /// arrays, generic collections and tuples of these. Any other type stops the read.
+  /// </summary>
+  public class SaveTypeBinder : SerializationBinder
+  {
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+      Type type = Type.GetType(typeName + ", " + assemblyName);
+      if (type == null || !IsSaveType(type))
+      {
+        throw new SerializationException("A save cannot hold the type " + typeName);
+      }
+      return type;
+    }
+
+    static bool IsSaveType(Type type)
+    {
+      if (type.IsArray)
+      {
+        return IsSaveType(type.GetElementType());
+      }
+      if (type.IsGenericType && (type.Namespace == "System" || type.Namespace == "System.Collections.Generic"))
+      {
+        return Array.TrueForAll(type.GetGenericArguments(), IsSaveType);
+      }
+      Assembly sdk = typeof(SaveDataContainer).Assembly;
+      return type.IsEnum || type.IsPrimitive || type == typeof(string) || type == typeof(DateTime) || type == typeof(Guid)
+        || type == typeof(Vector2) || type == typeof(Vector3)
+        || type.Assembly == sdk || Array.Exists(type.Assembly.GetReferencedAssemblies(), name => name.Name == sdk.GetName().Name);
+    }
   }
 
   public class Vector3SerializationSurrogate : ISerializationSurrogate

@@ -145,9 +145,13 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
 
         if (initDone == false)
         {
-            // Loading starts at once without waiting for InitOk; a saver whose init completes
-            // later makes Load return early through its SaverInitComplet check.
+            // Loading waits for the saver's init, which may complete in a later frame, since Load
+            // returns early until SaverInitComplet.
             saver.Init(InitOk);
+            while (!saver.SaverInitComplet)
+            {
+                yield return null;
+            }
             FirstLoad(() => firstLoadDone = true);
         }
 
@@ -576,7 +580,7 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
     int nbTry = 0;
     /// <summary>
     /// After a failed load the saves are reset to the current container, and the load is retried
-    /// while fewer than three retries have been made; after the last retry no callback is sent.
+    /// while fewer than three retries have been made; after the last retry the load reports failure.
     /// </summary>
     public IEnumerator DoLoad(SavePaths paths, LoadCallback loadCallBack)
     {
@@ -602,10 +606,15 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
             {
                 yield return StartCoroutine(DoLoad(paths,loadCallBack));
             }
+            else
+            {
+                nbTry = 0;
+                loadCallBack(false, false);
+            }
             yield break;
         }
-        // The counter is reset only when a load gets past the failure check, so a later load
-        // starts again with a full set of retries.
+        // The counter is reset when a load gets past the failure check or runs out of retries, so
+        // a later load starts again with a full set of retries.
         nbTry = 0;
         loadCallBack(foundFile.status == AccessStatus.Done, false);
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
@@ -9,6 +10,19 @@ using Xunit;
 public class RecordingSaver : JsonSaver
 {
     public readonly List<string> calls = new List<string>();
+    bool initComplete;
+
+    public override bool SaverInitComplet => initComplete;
+
+    // As a platform's saver, it completes its init in a later frame: the first load waits for it.
+    public override void Init(Action callback) => StartCoroutine(CompleteInit(callback));
+
+    IEnumerator CompleteInit(Action callback)
+    {
+        yield return null;
+        initComplete = true;
+        callback();
+    }
 
     public override void BeginSuspendState() => calls.Add("suspend");
 
@@ -101,6 +115,9 @@ public class SaveTests
         Data.playerName = "not saved";
         Save(systemSaveOnly: true);
         Assert.Equal(2, begun);
+        GameData unsaved = new GameData();
+        unsaved.FillSystemSaveDataContainer(SaveManager.GetSystemSavedData());
+        Assert.Single(unsaved.GetSaveDataContainer.dataArray);
         saveManager.saveEnabled = true;
         SaveManager.SetSystemSavedData(null);
         Load();

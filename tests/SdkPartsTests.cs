@@ -50,6 +50,8 @@ public class SdkPartsTests
         Assert.Null(container.ReadData(3));
         Vector3 position = (Vector3)container.ReadData(2);
         Assert.Equal((1f, 2f, 3f), (position.x, position.y, position.z));
+        container.WriteData(4, new System.Text.StringBuilder("not a saved type"));
+        Assert.Null(container.ReadData(4));
     }
 
     [Fact]
