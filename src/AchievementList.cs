@@ -40,9 +40,9 @@ public class AchievementList : SingletonScriptableObject<AchievementList>
         }
     }
 
-    void GetAchievementDataInDirectoryRecursive(AchievementGroup directory, ref Dictionary<string, AchievementData> achievementGroup)
+    void GetAchievementDataInDirectoryRecursive(AchievementGroup directory, ref Dictionary<string, AchievementData> achievementDictionary)
     {
-        if (directory == null || achievementGroup == null)
+        if (directory == null || achievementDictionary == null)
         {
             return;
         }
@@ -54,11 +54,11 @@ public class AchievementList : SingletonScriptableObject<AchievementList>
                 // A duplicate name is renamed in the asset data itself by appending "_copy" until
                 // it is free, e.g. a second "Collect_20" becomes "Collect_20_copy" and a third
                 // "Collect_20_copy_copy".
-                while (achievementGroup.ContainsKey(achiv.uniqueName))
+                while (achievementDictionary.ContainsKey(achiv.uniqueName))
                 {
                     achiv.uniqueName += "_copy";
                 }
-                achievementGroup.Add(achiv.uniqueName, achiv);
+                achievementDictionary.Add(achiv.uniqueName, achiv);
             }
         }
     }

@@ -94,10 +94,10 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
         // Throws if simplifiedAchievementNameList was never assigned.
         if (simplifiedAchievementNameList.Count > 0)
         {
-            SimplifiedAchievementName index = simplifiedAchievementNameList.Find(p => p.magicAchievementId == magicAchievementId);
-            if (index != null)
+            SimplifiedAchievementName entry = simplifiedAchievementNameList.Find(p => p.magicAchievementId == magicAchievementId);
+            if (entry != null)
             {
-                return index.achievementName;
+                return entry.achievementName;
             }
         }
         return "";
@@ -272,13 +272,13 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
     /// Builds the platform callback; only a successful status records the achievement as sent, so
     /// failures stay done but unsent.
     /// </summary>
-    static Action<bool> AchievementUnlocked(AchievementSaveData achievementSaveData, AchievementData achievementUniqueName)
+    static Action<bool> AchievementUnlocked(AchievementSaveData achievementSaveData, AchievementData achievementData)
     {
         return (bool status) =>
          {
              if (status == true)
              {
-                 achievementSaveData.SetSent(achievementUniqueName);
+                 achievementSaveData.SetSent(achievementData);
              }
          };
     }

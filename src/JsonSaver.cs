@@ -43,11 +43,11 @@ public class JsonSaver : SaverBase
 		callback.Invoke();
 	}
 
-	public override IEnumerator LoadFromFile(string pathTemp, AccessToken accessStatus)
+	public override IEnumerator LoadFromFile(string filePath, AccessToken accessStatus)
 	{
 		try
 		{
-			SaveManager.SetSaveDataContainer(JsonUtility.FromJson<SaveDataContainer>(File.ReadAllText(pathTemp)));
+			SaveManager.SetSaveDataContainer(JsonUtility.FromJson<SaveDataContainer>(File.ReadAllText(filePath)));
 			accessStatus.status = AccessStatus.Done;
 		}
 		catch (Exception ex)

@@ -22,15 +22,15 @@ public class AccessToken
 /// </summary>
 public abstract class SaverBase : MonoBehaviour
 {
-    protected CloudSaverBase aa;
+    protected CloudSaverBase assignedCloudSaver;
 
 
     public abstract bool IsCloudSaveEnabled();
 
     public virtual CloudSaverBase CloudSaver
     {
-        get => aa;
-        set => aa = value;
+        get => assignedCloudSaver;
+        set => assignedCloudSaver = value;
     }
 
     public virtual string RootSavePath { get; }
@@ -80,5 +80,5 @@ public abstract class SaverBase : MonoBehaviour
 
     }
 
-    public abstract IEnumerator LoadFromFile(string pathTemp, AccessToken accessStatus);
+    public abstract IEnumerator LoadFromFile(string filePath, AccessToken accessStatus);
 }
