@@ -147,7 +147,7 @@ public abstract class AllSavedData
                 return (T)container.ReadData(id);
             }
         }
-        catch (Exception e)
+        catch (Exception)
         {
         }
 
@@ -163,7 +163,7 @@ public abstract class AllSavedData
             currentDataIndex++;
             return (T)GetSaveDataContainer.ReadData(currentDataIndex - 1);
         }
-        catch (Exception e)
+        catch (Exception)
         {
         }
         return default(T);
@@ -181,7 +181,7 @@ public abstract class AllSavedData
                 currentDataIndex++;
             }
         }
-        catch (Exception e) { }
+        catch (Exception) { }
     }
 
     public virtual void ResetSaveData()

@@ -87,7 +87,6 @@ public class JsonSaver : SaverBase
 	}
 	public override void CreateTempFlag(string filepath)
 	{
-		FileStream fileStream = File.Create(filepath);
-		fileStream.Dispose();
+		File.Create(filepath).Dispose();
 	}
 }

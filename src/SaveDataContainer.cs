@@ -42,9 +42,9 @@ public class SaveDataContainer
         {
           result = binaryFormatter.Deserialize(memoryStream);
         }
-        if (result is ISaveCallbackReceiver)
+        if (result is ISaveCallbackReceiver receiver)
         {
-          (result as ISaveCallbackReceiver).OnAfterLoad();
+          receiver.OnAfterLoad();
         }
       }
       catch (Exception exception)
@@ -57,9 +57,9 @@ public class SaveDataContainer
 
   public void WriteData(int dataIndex, object data)
   {
-    if (data is ISaveCallbackReceiver)
+    if (data is ISaveCallbackReceiver receiver)
     {
-      (data as ISaveCallbackReceiver).OnBeforeSave();
+      receiver.OnBeforeSave();
     }
     if (dataIndex >= dataArray.Count)
     {
@@ -89,10 +89,8 @@ public class SaveDataContainer
   private SurrogateSelector GetSaveContainerSurrogateSelector()
   {
     SurrogateSelector surrogateSelector = new SurrogateSelector();
-    SaveDataContainer.Vector3SerializationSurrogate seri1 = new SaveDataContainer.Vector3SerializationSurrogate();
-    SaveDataContainer.Vector2SerializationSurrogate seri2 = new SaveDataContainer.Vector2SerializationSurrogate();
-    surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), seri1);
-    surrogateSelector.AddSurrogate(typeof(Vector2), new StreamingContext(StreamingContextStates.All), seri2);
+    surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), new Vector3SerializationSurrogate());
+    surrogateSelector.AddSurrogate(typeof(Vector2), new StreamingContext(StreamingContextStates.All), new Vector2SerializationSurrogate());
     return surrogateSelector;
   }
 
@@ -134,19 +132,19 @@ public class SaveDataContainer
   {
     public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
     {
-      Vector3 obj2 = (Vector3)obj;
-      info.AddValue("x", obj2.x);
-      info.AddValue("y", obj2.y);
-      info.AddValue("z", obj2.z);
+      Vector3 vector = (Vector3)obj;
+      info.AddValue("x", vector.x);
+      info.AddValue("y", vector.y);
+      info.AddValue("z", vector.z);
     }
 
     public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
     {
-      Vector3 obj2 = (Vector3)obj;
-      obj2.x = (float)info.GetValue("x", typeof(float));
-      obj2.y = (float)info.GetValue("y", typeof(float));
-      obj2.z = (float)info.GetValue("z", typeof(float));
-      return (object)obj2;
+      Vector3 vector = (Vector3)obj;
+      vector.x = (float)info.GetValue("x", typeof(float));
+      vector.y = (float)info.GetValue("y", typeof(float));
+      vector.z = (float)info.GetValue("z", typeof(float));
+      return vector;
     }
   }
 
@@ -154,17 +152,17 @@ public class SaveDataContainer
   {
     public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
     {
-      Vector2 obj2 = (Vector2)obj;
-      info.AddValue("x", obj2.x);
-      info.AddValue("y", obj2.y);
+      Vector2 vector = (Vector2)obj;
+      info.AddValue("x", vector.x);
+      info.AddValue("y", vector.y);
     }
 
     public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
     {
-      Vector2 obj2 = (Vector2)obj;
-      obj2.x = (float)info.GetValue("x", typeof(float));
-      obj2.y = (float)info.GetValue("y", typeof(float));
-      return (object)obj2;
+      Vector2 vector = (Vector2)obj;
+      vector.x = (float)info.GetValue("x", typeof(float));
+      vector.y = (float)info.GetValue("y", typeof(float));
+      return vector;
     }
   }
 
@@ -178,8 +176,7 @@ public class SaveDataContainer
 
     public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
     {
-      Guid obj2 = (Guid)obj;
-      return (object)new Guid((byte[])info.GetValue("byteArray", typeof(byte[])));
+      return new Guid((byte[])info.GetValue("byteArray", typeof(byte[])));
     }
   }
 }

@@ -117,9 +117,9 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
 
         object dataObj = Activator.CreateInstance(AllSavedDataType);
 
-        if (dataObj is AllSavedData)
+        if (dataObj is AllSavedData data)
         {
-            allSavedData = (AllSavedData)dataObj;
+            allSavedData = data;
         }
         StartCoroutine(singleton.InitSaveManager());
     }

@@ -157,11 +157,9 @@ public class ScriptableSaveDatabase : SingletonSerializedScriptableObject<Script
             {
                 IDatabaseSaved currentEntry = entries[j] as IDatabaseSaved;
 
-                if (currentEntry != null && (currentEntry != null && currentEntry.GetGuid() == guid))
+                if (currentEntry != null && currentEntry.GetGuid() == guid)
                 {
-                    {
-                        return currentEntry.GetGuid();
-                    }
+                    return currentEntry.GetGuid();
                 }
             }
             return "";
