@@ -8,12 +8,12 @@ using System;
 public class AchievementCheckerEditor : AchievementCheckerBase 
 {
 	bool _initOk;
-	UserManagerEditor userManagerPC;
+	UserManagerEditor userManagerEditor;
 	
 	public override void Init(Action<bool> initCallback)
 	{
 		_initOk = true;
-		userManagerPC = MagicUserManager.CurrentUserManager as UserManagerEditor;
+		userManagerEditor = MagicUserManager.CurrentUserManager as UserManagerEditor;
 		initCallback(_initOk);
 	}
 	
